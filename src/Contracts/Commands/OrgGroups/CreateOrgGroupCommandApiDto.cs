@@ -1,0 +1,17 @@
+using OrgStructure.Contracts.Commands;
+using OrgStructure.Contracts.OrgGroups;
+
+namespace OrgStructure.Contracts.Commands.OrgGroups;
+
+internal class CreateOrgGroupCommandApiDto(List<OrgGroupDTO> orgGroups) : CommandApiDto
+{
+    /// <summary>
+    /// Several groups can be created by one command.
+    /// </summary>
+    public List<OrgGroupDTO> OrgGroups { get; } = orgGroups;
+
+    /// <summary>
+    /// Parameterless form for deserialisation, starting from an empty list.
+    /// </summary>
+    public CreateOrgGroupCommandApiDto() : this([]) { }
+}

@@ -1,0 +1,10 @@
+namespace OrgStructure.Model.OrgGroups;
+
+/// <summary>
+/// Custom is 0, so an unset group type reads as Custom.
+/// </summary>
+public enum OrgGroupType
+{
+    Custom,
+    Predefined
+}
