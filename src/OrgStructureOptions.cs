@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using OrgStructure.Model;
 
 namespace OrgStructure
@@ -7,6 +8,10 @@ namespace OrgStructure
     public class OrgStructureOptions
     {
         internal Uri Host { get; set; }
+        /// <summary>
+        /// Token sent as the session cookie on the service's requests; none is sent while null.
+        /// </summary>
+        public Func<Task<string>> AuthorizationTokenSource { get; set; }
         internal IOrganizationRefreshedEventHandler RefreshedEventHandler { get; set; }
         /// <summary>
         /// Default used when SetRefreshTimeout is never called; the builder enforces a one-minute

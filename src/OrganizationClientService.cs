@@ -1,6 +1,7 @@
 using OrgStructure.Contracts;
 using OrgStructure.Contracts.DTO;
 using OrgStructure.Contracts.OrgGroups;
+using OrgStructure.Extensions;
 
 namespace OrgStructure
 {
@@ -8,7 +9,7 @@ namespace OrgStructure
     /// Service that sends every call to the web service under
     /// api/OrganizationClientService/&lt;method&gt;.
     /// </summary>
-    internal sealed class OrganizationClientService : IOrganizationClientService
+    internal sealed class OrganizationClientService
     {
         private readonly HttpClient _httpClient;
 

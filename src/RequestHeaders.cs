@@ -10,5 +10,10 @@ namespace OrgStructure
         /// tell clients apart.
         /// </summary>
         internal static readonly string ClientVersion = "X-ClientVersion";
+
+        /// <summary>
+        /// Names the calling application (the lite API sends it).
+        /// </summary>
+        internal static readonly string ClientApplicationName = "X-ClientApplicationName";
     }
 }

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace OrgStructure.Extensions;
+namespace OrgStructure.Common.Extensions;
 
 [EditorBrowsable(EditorBrowsableState.Never)]
 static class EnumerableExtensions

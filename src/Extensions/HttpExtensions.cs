@@ -5,6 +5,10 @@ using Newtonsoft.Json;
  
 namespace OrgStructure.Extensions;
 
+/// <summary>
+/// Small JSON-over-HTTP helpers shared by the web service client; all bodies go through
+/// Newtonsoft.Json.
+/// </summary>
 internal static class HttpExtensions
 {
     /// <summary>
@@ -31,14 +35,17 @@ internal static class HttpExtensions
     {
         using (var response = await PostJsonAsync(self, requestUri, content))
         {
-            response.EnsureSuccessStatusCode();
+            await response.EnsureSuccess();
         }
     }
 
+    /// <summary>
+    /// Status is checked before the body is read, so an error page is never parsed as T.
+    /// </summary>
     internal static async Task<T> SafePostJsonAsync<T>(this HttpClient self, string requestUri, object content)
     {
         using var response = await PostJsonAsync(self, requestUri, content);
-        response.EnsureSuccessStatusCode();
+        await response.EnsureSuccess();
         return await response.Content.ReadJsonAs<T>();
     }
 
@@ -48,8 +55,19 @@ internal static class HttpExtensions
     internal static async Task<T> SafeGetAsync<T>(this HttpClient self, string requestUri, CancellationToken ct)
     {
         using var response = await self.GetAsync(requestUri, ct);
-        response.EnsureSuccessStatusCode();
+        await response.EnsureSuccess();
         return await response.Content.ReadJsonAs<T>();
+    }
+
+    /// <summary>
+    /// An error status throws OrgStructureHttpRequestException carrying the request URI and the body.
+    /// </summary>
+    private static async Task EnsureSuccess(this HttpResponseMessage response)
+    {
+        if (response.IsSuccessStatusCode) return;
+        throw new OrgStructureHttpRequestException(
+            $"Response status code does not indicate success: {(int)response.StatusCode} ({response.ReasonPhrase}).",
+            response.RequestMessage?.RequestUri?.ToString(), response.StatusCode, await response.Content.ReadAsStringAsync());
     }
 }
  

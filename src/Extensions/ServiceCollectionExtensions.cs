@@ -11,6 +11,8 @@ using Microsoft.Extensions.Options;
 using OrgStructure.Common.DTOs;
 using OrgStructure.Common.Extensions;
 using OrgStructure.Common.Requests;
+using OrgStructure.SignalR;
+using Solo.Butler.ConfidentialClient;
 
 namespace OrgStructure.Extensions;
 
@@ -31,6 +33,13 @@ public static class ServiceCollectionExtensions
 
     AddExecutors(self);
 
+    // The SignalR subscriber needs a token provider; without one registered, live refresh is off.
+    self.AddSingleton<IOrganizationRefreshSignalSubscriber>(sp =>
+      sp.GetService<IClientCredentialsTokenProvider>() is null
+        ? new NoopOrganizationRefreshSignalSubscriber()
+        : ActivatorUtilities.CreateInstance<SignalROrganizationRefreshSignalSubscriber>(sp));
+    self.AddHostedService<OrganizationRefreshSignalRHostedService>();
+
     // Scans only the assembly that holds LocalOrgStructureExecutor; handlers, requests or
     // pipelines in other assemblies are not found.
     AddRequestDescriptors(self, typeof(LocalOrgStructureExecutor).Assembly);
@@ -47,6 +56,7 @@ public static class ServiceCollectionExtensions
   private static void AddExecutors(IServiceCollection self)
   {
     self.AddTransient<LocalOrgStructureExecutor>();
+    self.AddTransient<OrganizationRefreshSignalRAuthHandler>();
 
     self.AddHttpClient<RemoteOrgStructureExecutor>((sp, client) =>
       {
@@ -55,6 +65,7 @@ public static class ServiceCollectionExtensions
         // Sends the first three parts of this assembly's version, e.g. 1.2.3 from 1.2.3.4.
         client.DefaultRequestHeaders.Add(RequestHeaders.ClientVersion, typeof(OrgStructureOptions).Assembly.GetName().Version.ToString(3));
       })
+      .AddHttpMessageHandler<OrganizationRefreshSignalRAuthHandler>()
       .ConfigurePrimaryHttpMessageHandler(_ => new HttpClientHandler()
       {
         UseDefaultCredentials = true,

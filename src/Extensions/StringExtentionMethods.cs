@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace OrgStructure.Extensions;
+namespace OrgStructure.Common.Extensions;
 
 [EditorBrowsable(EditorBrowsableState.Never)]
 internal static class StringExtentionMethods
@@ -16,4 +16,11 @@ internal static class StringExtentionMethods
   /// </summary>
   internal static string[] ToLexems(this string self) =>
     self.Split(SpecialChars, StringSplitOptions.RemoveEmptyEntries);
+
+  internal static bool IsNullOrEmpty(this string self) => string.IsNullOrEmpty(self);
+
+  internal static bool IsNullOrWhiteSpace(this string self) => string.IsNullOrWhiteSpace(self);
+
+  internal static bool ContainsAll(this string self, IEnumerable<string> values, StringComparison comparison) =>
+    values.All(x => self.Contains(x, comparison));
 }

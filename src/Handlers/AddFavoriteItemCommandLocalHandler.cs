@@ -17,7 +17,7 @@ internal class AddFavoriteItemCommandLocalHandler(IOrgStructureExecutor executor
 
     public override async Task<OrganizationDTO> ExecuteAsync(AddFavoriteItemCommandApiDto request, CancellationToken ct)
     {
-        var org = await _executor.LoadOrganization(cancellationToken: CancellationToken.None);
+        var org = await _executor.LoadOrganization(ct: CancellationToken.None);
         
         var favorites = org.Favorites.ToList();
         var favoriteItem = request.FavoriteItem;

@@ -10,7 +10,7 @@ internal class CreateOrgGroupCommandLocalHandler(IOrgStructureExecutor executor)
 
     public override async Task<OrganizationDTO> ExecuteAsync(CreateOrgGroupCommandApiDto request, CancellationToken ct)
     {
-        var org = await _executor.LoadOrganization(cancellationToken: CancellationToken.None);
+        var org = await _executor.LoadOrganization(ct: CancellationToken.None);
 
         // The with-expression makes a shallow copy, so assigning OrgGroups on it does not replace
         // the collection on the loaded org.

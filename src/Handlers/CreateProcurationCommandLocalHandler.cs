@@ -11,7 +11,7 @@ internal class CreateProcurationCommandLocalHandler(IOrgStructureExecutor execut
 
     public override async Task<OrganizationDTO> ExecuteAsync(CreateProcurationCommandApiDto request, CancellationToken ct)
     {
-        var org = await _executor.LoadOrganization(cancellationToken: CancellationToken.None);
+        var org = await _executor.LoadOrganization(ct: CancellationToken.None);
 
         // The number must be unique across every procuration in the organization; on a clash the
         // handler throws before anything is built.

@@ -10,7 +10,7 @@ internal class CreateRelationTypeCommandLocalHandler(IOrgStructureExecutor execu
 
     public override async Task<OrganizationDTO> ExecuteAsync(CreateRelationTypeCommandApiDto request, CancellationToken ct)
     {
-        var org = await _executor.LoadOrganization(cancellationToken: CancellationToken.None);
+        var org = await _executor.LoadOrganization(ct: CancellationToken.None);
 
         // The with-expression gives a shallow copy, so the new RelationTypes collection is set on
         // it alone.

@@ -5,14 +5,13 @@ namespace OrgStructure.Lite
     using System.Linq;
     using System.Reflection;
     using System.Threading.Tasks;
-    using Contracts;
+    using Contracts.DTO;
     using Model;
-    using SubordinationStaffPositionExtensions = Model.SubordinationStaffPositionExtensions;
-    using SupervisionStaffPositionExtensions = Model.SupervisionStaffPositionExtensions;
+    using Model.Extensions;
 
     /// <summary>
     /// Read-only client for the lite endpoints; every method loads a partial bundle and builds an
-    /// Organization from it before answering.
+    /// IOrgStructure from it before answering.
     /// </summary>
     public class OrgStructureLiteApi
     {
@@ -51,10 +50,18 @@ namespace OrgStructure.Lite
             _organizationLiteClientService = new OrganizationLiteClientService(host, clientApplicationName);
         }
 
-        public async Task<Organization> GetOrganization()
+        public async Task<IOrgStructure> GetOrganization()
         {
             OrganizationDTO organizationDTO = await _organizationLiteClientService.LoadOrganizationBundle();
-            return await Organization.Create(organizationDTO, null, null);
+            return Create(organizationDTO);
+        }
+
+        /// <summary>
+        /// The bundle becomes the program's model with no executor, so it is read-only.
+        /// </summary>
+        private static IOrgStructure Create(OrganizationDTO organizationDTO)
+        {
+            return new Model.OrgStructure(organizationDTO, null, Array.Empty<IOrganizationViewBuilder>(), new OrgStructureOptions());
         }
 
         public async Task<Person> GetPersonById(Guid? id, bool includeSecurityGroups = false)
@@ -66,7 +73,7 @@ namespace OrgStructure.Lite
 
             OrganizationDTO organizationDTO = await _organizationLiteClientService.LoadPersonBundleById(id.Value, includeSecurityGroups);
 
-            Organization organization = await Organization.Create(organizationDTO, null, null);
+            IOrgStructure organization = Create(organizationDTO);
 
             // The bundle can contain other people, such as colleagues, so the requested person is
             // picked out by Id; null if the service did not return them.
@@ -83,7 +90,7 @@ namespace OrgStructure.Lite
             string sidBase64String = Convert.ToBase64String(sid);
 
             OrganizationDTO organizationBundle = await _organizationLiteClientService.LoadPersonBundleBySid(sidBase64String, includeSecurityGroups);
-            Organization organization = await Organization.Create(organizationBundle, null, null);
+            IOrgStructure organization = Create(organizationBundle);
             // Matches on the re-encoded base64 SID, because the bundle may hold several people and
             // some may have no SID.
             return organization.People.FirstOrDefault(x => x.DomainSid?.Value != null && Convert.ToBase64String(x.DomainSid.Value) == sidBase64String);
@@ -92,7 +99,7 @@ namespace OrgStructure.Lite
         public async Task<List<Person>> GetPersons(bool includeFired = false)
         {
             OrganizationDTO organizationBundle = await _organizationLiteClientService.LoadPersonsBundle(includeFired);
-            Organization organization = await Organization.Create(organizationBundle, null, null);
+            IOrgStructure organization = Create(organizationBundle);
             return organization.People.ToList();
         }
 
@@ -128,8 +135,8 @@ namespace OrgStructure.Lite
             SubordinationType subordinationType, bool directOnly)
         {
             OrganizationDTO organizationBundle = await _organizationLiteClientService.LoadSubordinatesBundle(staffPositionId);
-            Organization organization = await Organization.Create(organizationBundle, null, null);
-            StaffPosition staffPosition = organization.FindStaffPosition(staffPositionId);
+            IOrgStructure organization = Create(organizationBundle);
+            StaffPosition staffPosition = organization.StaffPositions.FindStaffPosition(staffPositionId);
             // Vacant positions, those without an Appointment, are dropped here, despite what the
             // summaries above say.
             return new List<StaffPosition>(
@@ -172,8 +179,8 @@ namespace OrgStructure.Lite
             SubordinationType subordinationType, bool directOnly)
         {
             var organizationBundle = await _organizationLiteClientService.LoadSupervisorsBundle(staffPositionId);
-            Organization organization = await Organization.Create(organizationBundle, null, null);
-            StaffPosition staffPosition = organization.FindStaffPosition(staffPositionId);
+            IOrgStructure organization = Create(organizationBundle);
+            StaffPosition staffPosition = organization.StaffPositions.FindStaffPosition(staffPositionId);
             var items = new List<StaffPosition>(
                     (directOnly
                         ? staffPosition.GetDirectSupervisors(subordinationType)

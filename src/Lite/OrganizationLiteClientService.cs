@@ -8,7 +8,8 @@ namespace OrgStructure.Lite
     using System.Net.Http.Headers;
     using System.Threading.Tasks;
     using System.Web;
-    using Contracts;
+    using Contracts.DTO;
+    using Extensions;
 
     /// <summary>
     /// Обращение к внешнему Orgstructure.Service через http
@@ -95,7 +96,7 @@ namespace OrgStructure.Lite
             httpClient.BaseAddress = new Uri(new Uri(host), "lite/api/");
             // Sends the major.minor.build of this library, for example 2.3.1, so the service can
             // tell client versions apart.
-            httpClient.DefaultRequestHeaders.Add(RequestHeaders.ClientVersion, typeof(OrgStructureApi).Assembly.GetName().Version.ToString(3));
+            httpClient.DefaultRequestHeaders.Add(RequestHeaders.ClientVersion, typeof(OrgStructureOptions).Assembly.GetName().Version.ToString(3));
             httpClient.DefaultRequestHeaders.Add(RequestHeaders.ClientApplicationName, clientApplicationName);
 
             return httpClient;

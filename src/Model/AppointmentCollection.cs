@@ -29,12 +29,11 @@ namespace OrgStructure.Model
                 return false;
             }
 
-            // With an end date set, only appointments whose end is already before the local
-            // current time are kept.
+            // With an end date set, only appointments ending today or later are kept.
             if (record.To != null)
             {
                 // Есть дата окончания
-                return record.To < DateTime.Now;
+                return record.To >= DateTime.Today;
             }
 
             return true;

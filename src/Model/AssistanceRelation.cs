@@ -1,4 +1,4 @@
-using OrgStructure.Model.Security;
+using OrgStructure.Contracts.DTO;
 
 namespace OrgStructure.Model
 {
@@ -10,7 +10,7 @@ namespace OrgStructure.Model
         /// </summary>
         public bool CanAccessSecurityClassificationDocuments { get; set; }
 
-        public AssistanceRelation(Guid id, RelationType type, IOrgItem principal, IOrgItem dependent) : base(id, type, principal, dependent)
+        public AssistanceRelation(RelationDTO record, IOrgStructure orgStructure) : base(record, orgStructure)
         {
         }
     }

@@ -103,16 +103,16 @@ namespace OrgStructure.Model
 
         private OrgUnit? FindRootOrgUnit()
         {
-            // A holding has no root; otherwise the nearest holding ancestor is returned, or null
+            // A root unit has no root; otherwise the nearest root ancestor is returned, or null
             // if there is none.
-            if (Level is OrgUnitLevel.Holding)
+            if (Level is OrgUnitLevel.Root)
             {
                 return null;
             }
             
             var parent = ParentOrgUnit;
             // A cycle in parent links would loop here forever.
-            while (parent != null && parent.Level != OrgUnitLevel.Holding)
+            while (parent != null && parent.Level != OrgUnitLevel.Root)
             {
                 parent = parent.ParentOrgUnit;
             }

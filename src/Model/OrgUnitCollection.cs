@@ -1,3 +1,4 @@
+using OrgStructure.Common.Extensions;
 using OrgStructure.Contracts.DTO;
 
 namespace OrgStructure.Model;

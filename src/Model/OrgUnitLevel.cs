@@ -17,5 +17,7 @@ public enum OrgUnitLevel
     Middle,
 
     [Display(Name = "Внутренний")]
-    Bottom
+    Bottom,
+
+    None
 }

@@ -66,6 +66,8 @@ public sealed partial class Person : IOrgItem, IHaveId
 
 	private readonly Lazy<IReadOnlyList<string>> _phones;
 
+	private readonly Lazy<PersonPropertiesCollection> _properties;
+
 	public string ExternalId => _record.ExternalId;
 
 	public string Login => _record.Login;
@@ -127,6 +129,8 @@ public sealed partial class Person : IOrgItem, IHaveId
 
 	public IReadOnlyCollection<Facsimile> Facsimiles => _facsimiles.Value;
 
+	public PersonPropertiesCollection Properties => _properties.Value;
+
 	public bool HasAvatarCrop => AvatarCropETag != null;
 
 	/// <summary>
@@ -177,6 +181,7 @@ public sealed partial class Person : IOrgItem, IHaveId
 		_employees = new Lazy<IReadOnlyCollection<EmployeeContract>>(CollectEmployeeContracts);
 		_digitalSignatures = new Lazy<IReadOnlyCollection<DigitalSignature>>(CollectDigitalSignatures);
 		_facsimiles = new Lazy<IReadOnlyCollection<Facsimile>>(CollectFacsimile);
+		_properties = new Lazy<PersonPropertiesCollection>(CollectProperties);
 	}
 
 	/// <summary>
@@ -323,6 +328,10 @@ public sealed partial class Person : IOrgItem, IHaveId
 		return new ReadonlyListDecorator<Procuration>(list);
 	}
 
+	private IReadOnlyCollection<Person> CollectFavoritePeople() => InternalFavoritePeople;
+
+	private IReadOnlyCollection<OrgUnit> CollectFavoriteOrgUnits() => InternalFavoriteOrgUnits;
+
 	private IReadOnlyCollection<Vacation> CollectVacations()
 	{
 		return (from x in OrgStructure.Vacations
@@ -353,6 +362,11 @@ public sealed partial class Person : IOrgItem, IHaveId
 	private IReadOnlyCollection<Facsimile> CollectFacsimile()
 	{
 		return _record.Facsimiles.Select((FacsimileDTO x) => new Facsimile(x, OrgStructure)).ToList();
+	}
+
+	private PersonPropertiesCollection CollectProperties()
+	{
+		return new PersonPropertiesCollection(_record.Properties.Select((OrgItemPropertyDTO x) => new OrgItemProperty { Key = x.Key, Value = x.Value }));
 	}
 
 	private IReadOnlyList<string> CollectLocations()

@@ -11,6 +11,13 @@ public sealed class ProcurationCollection : BaseCollection<Procuration, Procurat
     private readonly Lazy<IReadOnlyDictionary<string, Lazy<Procuration>>> _procurationsByNumber;
 
 
+    internal ProcurationCollection(IReadOnlyList<ProcurationDTO> records, IOrgStructure orgStructure)
+        : base(records, orgStructure, x => new Procuration(x, orgStructure), x => x.Id)
+    {
+        _procurationsByNumber = new(BuildProcurationsByNumberMap);
+    }
+
+
     /// <summary>
     /// An unknown number gives null here; GetByNumber turns that into KeyNotFoundException.
     /// </summary>
@@ -27,5 +34,18 @@ public sealed class ProcurationCollection : BaseCollection<Procuration, Procurat
         IOrgStructureExecutor executor = OrgStructure.GetExecutorFactory();
         var createProcurationCommand = new CreateProcurationCommandApiDto(procuration);
         await executor.ExecuteCommand(createProcurationCommand, ct);
+    }
+
+
+    private IReadOnlyDictionary<string, Lazy<Procuration>> BuildProcurationsByNumberMap()
+    {
+        var dict = new Dictionary<string, Lazy<Procuration>>();
+
+        foreach (var record in Records)
+        {
+            dict[record.Number] = new(() => Get(record.Id));
+        }
+
+        return dict;
     }
 }

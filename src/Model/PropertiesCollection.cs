@@ -23,7 +23,7 @@ namespace OrgStructure.Model
         /// <summary>
         /// An absent key gives null, the same as a property stored with a null value.
         /// </summary>
-        public object this[string name] => _items.GetOrDefault(name)?.Value;
+        public object this[string name] => _items.GetValueOrDefault(name)?.Value;
 
         public IEnumerator<OrgItemProperty> GetEnumerator()
         {

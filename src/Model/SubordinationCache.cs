@@ -194,7 +194,7 @@ class SubordinationCache
             return result;
 
         foreach (StaffPosition assotiate
-            in (directOnly ? self.OrgUnit.StaffPositions : self.OrgUnit.GetAllStaffPositions(includeSelf: true)))
+            in (directOnly ? self.OrgUnit.StaffPositions : self.OrgUnit.GetAllStaffPositions()))
             if (assotiate != self)
                 result.Add(assotiate);
 
@@ -211,7 +211,7 @@ class SubordinationCache
             return result;
 
         foreach (StaffPosition assotiate
-            in (directOnly ? self.OrgUnit.StaffPositions : self.OrgUnit.GetAllStaffPositions(includeSelf: true)))
+            in (directOnly ? self.OrgUnit.StaffPositions : self.OrgUnit.GetAllStaffPositions()))
             if (assotiate != self && !(assotiate.IsChief && assotiate.OrgUnit == self.OrgUnit)
                 && !(assotiate.IsManager && assotiate.OrgUnit == self.OrgUnit))
                 result.Add(assotiate);
@@ -293,7 +293,7 @@ class SubordinationCache
                     // whereas higher units go only through their chief's structural subordinates
                     // plus their own positions.
                     if (orgUnit.IsMiddleOrBottom())
-                        orgUnit.GetAllStaffPositions(includeSelf: true)
+                        orgUnit.GetAllStaffPositions()
                             .ForEach(subordinate =>
                             {
                                 subordinates.Add(subordinate);

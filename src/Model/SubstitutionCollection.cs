@@ -13,6 +13,20 @@ namespace OrgStructure.Model
         /// </summary>
         private readonly Lazy<Dictionary<Guid, IReadOnlySet<Guid>>> _appointmentActualSubstitutionsMap;
 
+        internal SubstitutionCollection(IReadOnlyList<SubstitutionDTO> records, IOrgStructure orgStructure)
+            : base(records, orgStructure, x => new Substitution(x, orgStructure), x => x.Id)
+        {
+            _appointmentActualSubstitutionsMap = new(BuildAppointmentActualSubstitutionsMap);
+        }
+
+        private Dictionary<Guid, IReadOnlySet<Guid>> BuildAppointmentActualSubstitutionsMap()
+        {
+            return Records
+                .Where(x => (x.From, x.To).IsActual())
+                .GroupBy(x => x.AppointmentId)
+                .ToDictionary(g => g.Key, g => (IReadOnlySet<Guid>)g.Select(x => x.Id).ToHashSet());
+        }
+
         ///<summary>Все актуальные замещения</summary>
         public IEnumerable<Substitution> GetActualOnly()
         {

@@ -1,4 +1,4 @@
-using OrgStructure.Contracts;
+using OrgStructure.Contracts.DTO;
 using System.Collections.Generic;
 
 namespace OrgStructure.OrgGroups

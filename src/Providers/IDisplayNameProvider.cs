@@ -10,6 +10,6 @@ namespace OrgStructure.Providers
         /// <summary>
         /// Takes the organization too, since a unit's display name depends on its organization.
         /// </summary>
-        string GetDisplayName(OrgUnit orgUnit, Organization organization);
+        string GetDisplayName(OrgUnit orgUnit, IOrgStructure organization);
     }
 }

@@ -41,7 +41,7 @@ namespace OrgStructure.Search
             yield return builder.Token(OrgStructureSearchTokens.Appointment.Id).Value(x => x.Id);
             yield return builder.Token(OrgStructureSearchTokens.Appointment.PersonName)
                 .Value(x => x.Person)
-                .String(x => x.Person.GetFullName())
+                .String(x => x.GetFullName())
                 .Terms(x => new[]
                 {
                     x.LastName,
@@ -53,7 +53,7 @@ namespace OrgStructure.Search
             // query match however the person's name is written.
             yield return builder.Token(OrgStructureSearchTokens.Appointment.PersonFullName)
                 .Value(x => x.Person)
-                .String(x => x.Person.GetFullName())
+                .String(x => x.GetFullName())
                 .Terms(x => new[]
                 {
                     x.LastName,
@@ -90,10 +90,10 @@ namespace OrgStructure.Search
                 .Terms(x => (Term)(x.Number ?? string.Empty))
                 .SortByStringValue()
                 .DisplayName(@"Номер подразделения");
-            // An organisation unit at LevelNone is mapped to null, so such appointments carry no
+            // An organisation unit at level None is mapped to null, so such appointments carry no
             // organisation value and cannot be matched or sorted by organisation.
             yield return builder.Token(OrgStructureSearchTokens.Appointment.OrganizationName)
-                .Value(x => x.StaffPosition.OrgUnit.GetOrganizationOrgUnit() is { Level: not OrgUnitLevel.LevelNone } organizationL ? organizationL : null)
+                .Value(x => x.StaffPosition.OrgUnit.GetOrganizationOrgUnit() is { Level: not OrgUnitLevel.None } organizationL ? organizationL : null)
                 .String(x => x.Name)
                 .Terms(x => (Term)x.Name)
                 .SortByStringValue()

@@ -15,6 +15,17 @@ namespace OrgStructure.Search
             // the value is then widened to long to match the indexed number.
             return self.ValueEquals((long)(int)parsed);
         }
+        internal static Query IsOrgUnit(this Query.QueryableDocument self) => self.Token("OrgStructureItem").ValueEquals(OrgStructureItem.OrgUnit);
+        internal static Query IsPerson(this Query.QueryableDocument self) => self.Token("OrgStructureItem").ValueEquals(OrgStructureItem.Person);
+        internal static Query IsAppointment(this Query.QueryableDocument self) => self.Token("OrgStructureItem").ValueEquals(OrgStructureItem.Appointment);
+        internal static Query IsOrgGroup(this Query.QueryableDocument self) => self.Token("OrgStructureItem").ValueEquals(OrgStructureItem.OrgGroup);
+        // The term queries cover what the in-memory fallback reads; a blank term gives a null query.
+        internal static Query OrgUnitMeetsTerm(this Query.QueryableDocument self, string term)
+            => self.MeetsTerm(term, OrgStructureSearchTokens.OrgUnit.Name, OrgStructureSearchTokens.OrgUnit.Description, OrgStructureSearchTokens.OrgUnit.ChiefName);
+        internal static Query PersonMeetsTerm(this Query.QueryableDocument self, string term)
+            => self.MeetsTerm(term, OrgStructureSearchTokens.Person.FullName, OrgStructureSearchTokens.Person.PostName);
+        internal static Query OrgGroupMeetsTerm(this Query.QueryableDocument self, string term)
+            => self.MeetsTerm(term, OrgStructureSearchTokens.OrgGroup.Name);
         internal static ITokenDefinitionBuilder<TValue, T> Enum<TValue, T>(this ITokenDefinitionBuilder<TValue, T> self) where TValue : Enum
         {
             // Each enum token is indexed three ways so it can be matched by display name, by

@@ -1,0 +1,5 @@
+namespace OrgStructure.Common.DTOs;
+
+public interface IQueryDTO : IRequestDTO
+{
+}

@@ -1,0 +1,9 @@
+namespace OrgStructure.Common.DTOs;
+
+public interface IRequestDTO
+{
+    /// <summary>
+    /// Matches RequestDescriptor.RequestName of the handler that serves the request.
+    /// </summary>
+    string RequestName { get; }
+}

@@ -1,0 +1,2 @@
+// SubordinationDTO imports this namespace; nothing from it is used yet.
+namespace OrgStructure.Common.Entities;

@@ -1,0 +1,6 @@
+namespace OrgStructure.Contracts.DTO;
+
+public record ActivateProcurationDTO
+{
+    public Guid ProcurationId { get; init; }
+}

@@ -1,0 +1,6 @@
+namespace OrgStructure.Contracts.DTO;
+
+public record NewSubstitutionsDTO
+{
+    public NewSubstitutionDTO[] Substitutions { get; init; } = [];
+}

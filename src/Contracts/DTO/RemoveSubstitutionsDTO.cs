@@ -1,0 +1,6 @@
+namespace OrgStructure.Contracts.DTO;
+
+public record RemoveSubstitutionsDTO
+{
+    public RemoveSubstitutionDTO[] Substitutions { get; init; } = [];
+}
