@@ -15,7 +15,7 @@ namespace OrgStructure
         {
             // Any identity that is not a WindowsIdentity, or one with no User SID, yields null
             // rather than throwing.
-            if ((identity as WindowsIdentity)?.User == null)
+            if ((identity as WindowsIdentity)?.User is null)
             {
                 return null;
             }
