@@ -24,7 +24,7 @@ var person = org.People.First(x => x.MainAppointment?.StaffPosition.OrgUnit.Pare
 var position = person.MainAppointment.StaffPosition;
 var unit = position.OrgUnit;
 Console.WriteLine($"{person.GetFullName()}: {position.PostName}, {unit.Name}");
-Console.WriteLine($"  parent unit: {unit.ParentOrgUnit.Name}, chief: {unit.Chief?.Appointment?.Person.GetLastNameWithInitials()}");
+Console.WriteLine($"  parent unit: {unit.ParentOrgUnit.Name}, unit chief: {unit.Chief?.Appointment?.Person.GetLastNameWithInitials()}");
 
 var found = await org.People.Search(person.LastName);
 Console.WriteLine($"search \"{person.LastName}\": {string.Join(", ", found.Select(x => x.GetLastNameWithInitials()))}");
