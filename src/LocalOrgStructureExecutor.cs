@@ -15,10 +15,12 @@ namespace OrgStructure
         private ApiRequestExecutor _apiRequestExecutor;
         private OrgStructureOptions _config;
         private Func<OrganizationClientCache> _clientCacheFactory;
+        private LocalOrganizationState _state;
 
         public LocalOrgStructureExecutor(
             ApiRequestExecutor apiRequestExecutor,
             OrgStructureOptions config,
+            LocalOrganizationState state,
             Func<OrganizationClientCache> clientCacheFactory,
             Func<IOrgStructureExecutor> orgStructureExecutorFactory,
             ILogger<LocalOrgStructureExecutor> logger
@@ -28,6 +30,7 @@ namespace OrgStructure
             _apiRequestExecutor = apiRequestExecutor;
             _config = config;
             _clientCacheFactory = clientCacheFactory;
+            _state = state;
         }
 
         internal async Task SetOrganization(OrganizationDTO organization, CancellationToken ct)
@@ -36,41 +39,25 @@ namespace OrgStructure
         }
 
         /// <summary>
-        /// Reads the JSON file only while the client cache is empty; afterwards the cached
-        /// organization is returned, so file edits are not picked up.
+        /// Reads the JSON file only on first use; afterwards the state's current organization is
+        /// returned, so file edits are not picked up. Each call gets its own copy with a new,
+        /// strictly increasing VersionTime; the versionTime argument is ignored.
         /// </summary>
         public override async Task<OrganizationDTO> LoadOrganization(DateTime? versionTime, CancellationToken ct)
         {
-            var clientCache = _clientCacheFactory();
-            OrganizationDTO organization;
-            if (clientCache.Organization == null)
-            {
-                organization = JsonConvert.DeserializeObject<OrganizationDTO>(
-                    await File.ReadAllTextAsync(_config.OrgStructureFilePath, ct)
-                );
-            }
-            else
-            {
-                organization = clientCache.Organization;
-            }
-
-            // VersionTime is overwritten with the local clock on every load, ignoring the
-            // versionTime argument, so each call looks like a new version.
-            organization.VersionTime = DateTime.Now;
-
-            return organization;
+            return await _state.Load(ct);
         }
 
         /// <summary>
         /// The command is cast to CommandApiDto and its result to OrganizationDTO, so commands of
-        /// any other type throw InvalidCastException here.
+        /// any other type throw InvalidCastException here. Commands run one at a time.
         /// </summary>
         public override async Task ExecuteCommand<TCommand>(TCommand command, CancellationToken ct)
         {
-            var result = (OrganizationDTO)await _apiRequestExecutor.ExecuteCommand((CommandApiDto)command, ct);
+            var result = await _state.Update(async () => (OrganizationDTO)await _apiRequestExecutor.ExecuteCommand((CommandApiDto)command, ct), ct);
 
-            // The command result replaces the cached organization, which the next LoadOrganization
-            // returns instead of rereading the file.
+            // A non-null result becomes the state's current organization, which the next
+            // LoadOrganization returns instead of rereading the file, and is published.
             await _clientCacheFactory().Refresh(result, ct);
         }
     }

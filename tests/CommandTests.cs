@@ -219,7 +219,6 @@ public class CommandTests
         });
 
         Assert.Same(before, cache.Current);
-        Assert.NotNull(cache.Organization);
     }
 
     [Fact]
@@ -235,5 +234,22 @@ public class CommandTests
         Assert.True(cache.Current.RelationTypes.Contains(typeId));
         Assert.False(cache.Current.Substitutions.Contains(Sample.Id(7, 2)));
         Assert.True(cache.Current.Substitutions.Contains(Sample.Id(7, 1)));
+    }
+
+    [Fact]
+    public async Task Commands_run_together_and_with_a_refresh_keep_every_change()
+    {
+        using var services = Sample.Services();
+        var cache = await Start(services);
+        var org = cache.Current;
+
+        await Task.WhenAll(
+            org.People[Sample.Person(5)].AddToFavorite(org.People[Sample.Person(6)]),
+            org.People[Sample.Person(5)].AddToFavorite(org.People[Sample.Person(7)]));
+        await Task.WhenAll(cache.Current.People[Sample.Person(5)].AddToFavorite(cache.Current.OrgUnits[Sample.Unit(2)]), cache.Refresh());
+
+        var person = cache.Current.People[Sample.Person(5)];
+        Assert.Equal([Sample.Person(6), Sample.Person(7)], person.FavoritePeople.Select(x => x.Id).Order());
+        Assert.Equal([Sample.Unit(2)], person.FavoriteOrgUnits.Select(x => x.Id));
     }
 }

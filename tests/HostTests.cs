@@ -67,6 +67,20 @@ public class HostTests : IClassFixture<ServiceStub>
     }
 
     [Fact]
+    public async Task A_facsimile_of_an_unknown_person_through_the_service_leaves_the_structure()
+    {
+        var cache = await Start(b => b.ConnectToHost(_service.Url));
+        var version = cache.Organization.VersionTime;
+
+        await cache.Current.People[Sample.Person(3)].AddFacsimile(new SaveFacsimileDTO
+        {
+            PersonId = Guid.NewGuid(), ValueType = FacsimileValueType.Signature, Value = [1]
+        });
+
+        Assert.Equal(version, cache.Organization.VersionTime);
+    }
+
+    [Fact]
     public async Task The_cache_follows_the_service_signal_without_a_refresh()
     {
         var builder = Host.CreateApplicationBuilder();

@@ -56,7 +56,7 @@ public class SearchTests : IDisposable
     [Fact]
     public async Task A_blank_term_finds_nothing()
     {
-        var org = await Start();
+        var org = await Start(searchView: false);
 
         Assert.Empty(await org.OrgUnits.Search(" "));
         Assert.Empty(await org.People.Search(" "));

@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using OrgStructure.Model;
 
 namespace OrgStructure.Tests;
@@ -18,5 +19,23 @@ public class StartTests
         Assert.Equal(Sample.Unit(1), position.OrgUnit.ParentOrgUnit!.Id);
         Assert.Equal(Sample.Position(1), position.OrgUnit.ParentOrgUnit.Chief!.Id);
         Assert.Equal(cache.Organization.Persons.Single(x => x.Id == person.Id).LastName, person.LastName);
+    }
+
+    [Fact]
+    public async Task A_favourite_of_an_unknown_person_or_unit_is_skipped()
+    {
+        var json = JObject.Parse(File.ReadAllText(Sample.Path));
+        ((JArray)json["Favorites"]).Add(JObject.FromObject(new { Id = Guid.NewGuid(), PersonId = Sample.Person(1), FavoritePersonId = Guid.NewGuid() }));
+        ((JArray)json["Favorites"]).Add(JObject.FromObject(new { Id = Guid.NewGuid(), PersonId = Sample.Person(1), FavoriteOrgUnitId = Guid.NewGuid() }));
+        var path = Path.GetTempFileName();
+        File.WriteAllText(path, json.ToString());
+        using var services = Sample.Services(b => b.LoadFromFile(path));
+
+        await services.Cache().Start();
+
+        var ivanov = services.Cache().Current.People[Sample.Person(1)];
+        Assert.Equal([Sample.Person(2)], ivanov.FavoritePeople.Select(x => x.Id));
+        Assert.Equal([Sample.Unit(3)], ivanov.FavoriteOrgUnits.Select(x => x.Id));
+        File.Delete(path);
     }
 }

@@ -29,8 +29,8 @@ internal class FavouriteBuilder
                 // A favourite person wins: an entry with both ids set adds only the person.
                 if (favourite.FavoritePersonId != null)
                 {
-                    var favouritePerson = org.People[favourite.FavoritePersonId.Value];
-                    // If the indexer gives null for an unknown id, the entry is skipped rather
+                    var favouritePerson = org.People.GetOrDefault(favourite.FavoritePersonId.Value);
+                    // GetOrDefault gives null for an unknown id, so the entry is skipped rather
                     // than failing.
                     if (favouritePerson != null)
                     {
@@ -39,7 +39,7 @@ internal class FavouriteBuilder
                 }
                 else if (favourite.FavoriteOrgUnitId != null)
                 {
-                    var favouriteOrgUnit = org.OrgUnits[favourite.FavoriteOrgUnitId.Value];
+                    var favouriteOrgUnit = org.OrgUnits.GetOrDefault(favourite.FavoriteOrgUnitId.Value);
                     if (favouriteOrgUnit != null)
                     {
                         internalFavouriteOrgUnits.Add(favouriteOrgUnit);

@@ -29,7 +29,8 @@ internal static class HttpExtensions
     }
 
     /// <summary>
-    /// Throws HttpRequestException on a non-success status and discards any body.
+    /// Throws OrgStructureHttpRequestException (an HttpRequestException) carrying the body on a
+    /// non-success status.
     /// </summary>
     internal static async Task SafePostJsonAsync(this HttpClient self, string requestUri, object content)
     {

@@ -55,6 +55,7 @@ public static class ServiceCollectionExtensions
 
   private static void AddExecutors(IServiceCollection self)
   {
+    self.AddSingleton<LocalOrganizationState>();
     self.AddTransient<LocalOrgStructureExecutor>();
     self.AddTransient<OrganizationRefreshSignalRAuthHandler>();
 

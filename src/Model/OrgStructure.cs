@@ -48,7 +48,7 @@ namespace OrgStructure.Model
         {
             // Each view is built on first request or warm-up; a duplicate Key throws when the
             // structure is created.
-            return viewBuilders.ToDictionary(x => x.Key, x => new AsyncLazy<object>(ct => x.Build(this, ct)));
+            return viewBuilders.ToDictionary(x => x.Key, x => new AsyncLazy<object>(async _ => await x.Build(this)));
         }
 
         public OrgStructure(OrganizationDTO organization, 

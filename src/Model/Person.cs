@@ -166,6 +166,7 @@ public sealed partial class Person : IOrgItem, IHaveId
 	{
 		_record = record;
 		OrgStructure = orgStructure;
+		AvatarCropETag = record.AvatarCropETag;
 		_domainSid = new Lazy<Sid?>(BuildSid);
 		_cardPassCode = new Lazy<byte[]?>(BuildCardPassCode);
 		_phones = new Lazy<IReadOnlyList<string>>(CollectPhones);

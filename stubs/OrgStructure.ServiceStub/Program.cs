@@ -27,12 +27,9 @@ builder.Services.AddSignalR();
 var app = builder.Build();
 var cache = app.Services.GetRequiredService<OrganizationClientCache>();
 await cache.Start();
-var gate = new SemaphoreSlim(1);
 
 var api = app.MapGroup("api/OrganizationClientService");
 api.MapGet("LoadOrganization", () => Json(cache.Organization));
-Command<NewSubstitutionDTO>("CreateSubstitution", x => new CreateSubstitutionsCommandApiDto([x]), x => x.SubstitutionId);
-Command<RemoveSubstitutionDTO>("RemoveSubstitution", x => new RemoveSubstitutionsCommandApiDto([x]));
 Command<NewSubstitutionsDTO>("CreateSubstitutions", x => new CreateSubstitutionsCommandApiDto(x.Substitutions));
 Command<RemoveSubstitutionsDTO>("RemoveSubstitutions", x => new RemoveSubstitutionsCommandApiDto([.. x.Substitutions]));
 Command<RelationTypeDTO>("CreateRelationType", x => new CreateRelationTypeCommandApiDto(x));
@@ -55,33 +52,25 @@ lite.MapGet("Organization", () => Json(cache.Organization));
 lite.MapGet("PersonById", (Guid id, bool includeSecurityGroups) => Json(PersonBundle(id, includeSecurityGroups)));
 lite.MapGet("PersonBySid", (string sid, bool includeSecurityGroups) =>
     Json(PersonBundle(cache.Organization.Persons.FirstOrDefault(x => x.Base64DomainSid == sid)?.Id, includeSecurityGroups)));
-lite.MapGet("Persons", (bool includeFired) =>
-    Json(Bundle([], cache.Current.People.Where(x => includeFired || !x.IsFired()), false)));
+lite.MapGet("Persons", (bool includeFired) => Json(PersonsBundle(cache.Current.People.Where(x => includeFired || !x.IsFired()).ToList())));
 lite.MapGet("Subordinates", (Guid staffPositionId) => Json(PositionBundle(staffPositionId, SubordinatesPart)));
 lite.MapGet("Supervisors", (Guid staffPositionId) => Json(PositionBundle(staffPositionId, SupervisorsPart)));
 
 app.MapHub<OrganizationRefreshHub>(OrganizationRefreshSignalR.HubPath);
 app.Run();
 
-// Runs the command through its handler, publishes the result as a new version and tells every hub client.
-void Command<T>(string name, Func<T, CommandApiDto> command, Func<T, object> answer = null) =>
-    api.MapPost(name, async (HttpRequest request, IHubContext<OrganizationRefreshHub> hub, ApiRequestExecutor executor) =>
+// Runs the command through the library in file mode, which publishes a changed organization as a new version;
+// every hub client is told of a change. A command that changes nothing (a null result) sends no notice.
+void Command<T>(string name, Func<T, CommandApiDto> command) =>
+    api.MapPost(name, async (HttpRequest request, IHubContext<OrganizationRefreshHub> hub, IOrgStructureExecutor executor) =>
     {
         var dto = JsonConvert.DeserializeObject<T>(await new StreamReader(request.Body).ReadToEndAsync());
-        await gate.WaitAsync();
-        try
-        {
-            var result = (OrganizationDTO)await executor.ExecuteCommand(command(dto), CancellationToken.None);
-            result.VersionTime = DateTime.Now;
-            await cache.Refresh(result, CancellationToken.None);
+        var before = cache.Organization;
+        await executor.ExecuteCommand(command(dto), CancellationToken.None);
+        if (cache.Organization is { } after && !ReferenceEquals(after, before))
             await hub.Clients.All.SendAsync(OrganizationRefreshSignalR.OrganizationChangedMethod,
-                new OrganizationRefreshNotification { VersionTime = result.VersionTime.Value });
-        }
-        finally
-        {
-            gate.Release();
-        }
-        return Json(answer?.Invoke(dto));
+                new OrganizationRefreshNotification { VersionTime = after.VersionTime.Value });
+        return Json(null);
     });
 
 IResult Json(object value) => Results.Text(JsonConvert.SerializeObject(value), "application/json");
@@ -91,6 +80,10 @@ OrganizationDTO PersonBundle(Guid? id, bool includeSecurityGroups) =>
     cache.Current.People.GetOrDefault(id) is { } person
         ? Bundle(person.Appointments.Select(x => x.StaffPosition), [person], includeSecurityGroups)
         : new OrganizationDTO();
+
+// The persons with their appointments, positions and units, as PersonBundle sends one.
+OrganizationDTO PersonsBundle(List<Person> persons) =>
+    Bundle(persons.SelectMany(x => x.Appointments.Select(a => a.StaffPosition)), persons, false);
 
 OrganizationDTO PositionBundle(Guid id, Func<StaffPosition, IEnumerable<StaffPosition>> part) =>
     cache.Current.StaffPositions.GetOrDefault(id) is { } position

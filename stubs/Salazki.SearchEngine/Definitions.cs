@@ -148,9 +148,6 @@ internal sealed class TokenDefinitionBuilder<TValue, T> : TokenWriter<T>, IToken
         _getValues = getValues;
     }
 
-    internal string Title { get; private set; }
-    internal TValue[] Known { get; private set; }
-
     public ITokenDefinitionBuilder<TValue, T> String(Func<TValue, string> get, bool asTerms = false) => Add((v, d) =>
     {
         if (get(v) is not { } text) return;
@@ -173,11 +170,12 @@ internal sealed class TokenDefinitionBuilder<TValue, T> : TokenWriter<T>, IToken
 
     public ITokenDefinitionBuilder<TValue, T> Terms(Func<TValue, Term> get) => Add((v, d) => d.AddTerms(get(v).Text));
 
-    public ITokenDefinitionBuilder<TValue, T> DisplayName(string displayName) { Title = displayName; return this; }
+    // Display names and known values serve a search form; nothing here reads them, so neither is kept.
+    public ITokenDefinitionBuilder<TValue, T> DisplayName(string displayName) => this;
 
     public ITokenDefinitionBuilder<TValue, T> SortByStringValue() { _sortByString = true; return this; }
 
-    public ITokenDefinitionBuilder<TValue, T> KnownValues(TValue[] values) { Known = values; return this; }
+    public ITokenDefinitionBuilder<TValue, T> KnownValues(TValue[] values) => this;
 
     private TokenDefinitionBuilder<TValue, T> Add(Action<TValue, TokenData> extractor) { _extractors.Add(extractor); return this; }
 

@@ -12,10 +12,8 @@ public abstract class Query
 
     public static Query Build(Func<QueryableDocument, Query> build) => build(new QueryableDocument());
 
-    // A null query matches nothing: `q & null` is null, `q | null` is q.
+    // A null query matches nothing: `q & null` is null.
     public static Query operator &(Query left, Query right) => left is null || right is null ? null : new Binary(left, right, false);
-
-    public static Query operator |(Query left, Query right) => left is null ? right : right is null ? left : new Binary(left, right, true);
 
     /// <summary>Null for a blank text.</summary>
     public static Query Parse(string text) => string.IsNullOrWhiteSpace(text) ? null : new Parser(text).ParseAll();
