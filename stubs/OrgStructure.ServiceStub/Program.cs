@@ -52,7 +52,7 @@ lite.MapGet("Organization", () => Json(cache.Organization));
 lite.MapGet("PersonById", (Guid id, bool includeSecurityGroups) => Json(PersonBundle(id, includeSecurityGroups)));
 lite.MapGet("PersonBySid", (string sid, bool includeSecurityGroups) =>
     Json(PersonBundle(cache.Organization.Persons.FirstOrDefault(x => x.Base64DomainSid == sid)?.Id, includeSecurityGroups)));
-lite.MapGet("Persons", (bool includeFired) => Json(PersonsBundle(cache.Current.People.Where(x => includeFired || !x.IsFired()).ToList())));
+lite.MapGet("Persons", (bool includeFired) => Json(PersonsBundle([.. cache.Current.People.Where(x => includeFired || !x.IsFired())], false)));
 lite.MapGet("Subordinates", (Guid staffPositionId) => Json(PositionBundle(staffPositionId, SubordinatesPart)));
 lite.MapGet("Supervisors", (Guid staffPositionId) => Json(PositionBundle(staffPositionId, SupervisorsPart)));
 
@@ -75,15 +75,14 @@ void Command<T>(string name, Func<T, CommandApiDto> command) =>
 
 IResult Json(object value) => Results.Text(JsonConvert.SerializeObject(value), "application/json");
 
-// The person, their appointments, positions and units; security groups only when asked for.
 OrganizationDTO PersonBundle(Guid? id, bool includeSecurityGroups) =>
     cache.Current.People.GetOrDefault(id) is { } person
-        ? Bundle(person.Appointments.Select(x => x.StaffPosition), [person], includeSecurityGroups)
+        ? PersonsBundle([person], includeSecurityGroups)
         : new OrganizationDTO();
 
-// The persons with their appointments, positions and units, as PersonBundle sends one.
-OrganizationDTO PersonsBundle(List<Person> persons) =>
-    Bundle(persons.SelectMany(x => x.Appointments.Select(a => a.StaffPosition)), persons, false);
+// The persons, their appointments, positions and units; security groups only when asked for.
+OrganizationDTO PersonsBundle(IReadOnlyList<Person> persons, bool includeSecurityGroups) =>
+    Bundle(persons.SelectMany(x => x.Appointments.Select(a => a.StaffPosition)), persons, includeSecurityGroups);
 
 OrganizationDTO PositionBundle(Guid id, Func<StaffPosition, IEnumerable<StaffPosition>> part) =>
     cache.Current.StaffPositions.GetOrDefault(id) is { } position
