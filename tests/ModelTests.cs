@@ -76,6 +76,17 @@ public sealed class ModelTests : IDisposable
     }
 
     [Fact]
+    public async Task A_unit_with_no_organization_above_it_in_a_holding_is_named_without_one()
+    {
+        var path = Sample.Edited(Sample.Holding);
+        var unit = (await Load(b => b.LoadFromFile(path))).OrgUnits[Sample.Unit(3)];
+
+        Assert.Null(unit.GetOrganizationOrgUnit());
+        Assert.Equal("Отдел разработки", unit.GetFullNameWithOrganization());
+        File.Delete(path);
+    }
+
+    [Fact]
     public async Task Appointment_ending_in_the_future_is_kept_an_ended_one_is_not()
     {
         var org = await Load();
@@ -132,6 +143,16 @@ public sealed class ModelTests : IDisposable
         var self = org.StaffPositions[Sample.Position(position)];
 
         Assert.Equal(Positions(expected), Ids(direct ? self.GetDirectSupervisors(type) : self.GetSupervisors(type)));
+    }
+
+    [Fact]
+    public async Task A_manager_in_a_unit_without_a_chief_is_under_the_parent_managers()
+    {
+        var path = Sample.Edited(json => json.Item("StaffPositions", Sample.Position(2))["IsChief"] = false);
+        var org = await Load(b => b.LoadFromFile(path));
+
+        Assert.Equal(Positions("1"), Ids(org.StaffPositions[Sample.Position(8)].GetSupervisors(SubordinationType.Structural)));
+        File.Delete(path);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using OrgStructure.Extensions;
 
 namespace OrgStructure.Tests;
@@ -20,6 +21,33 @@ internal static class Sample
             configure?.Invoke(b);
         });
         return services.BuildServiceProvider();
+    }
+
+    /// <summary>
+    /// A temporary copy of the sample file changed by edit, for cases the sample itself doesn't hold.
+    /// </summary>
+    public static string Edited(Action<JObject> edit)
+    {
+        var json = JObject.Parse(File.ReadAllText(Path));
+        edit(json);
+        var path = System.IO.Path.GetTempFileName();
+        File.WriteAllText(path, json.ToString());
+        return path;
+    }
+
+    /// <summary>
+    /// The record of a kind ("OrgUnits", "StaffPositions", ...) with this id, in a file being edited.
+    /// </summary>
+    public static JObject Item(this JObject json, string kind, Guid id) => (JObject)((JArray)json[kind]).Single(x => (Guid)x["Id"] == id);
+
+    /// <summary>
+    /// The root becomes a holding whose organization is the accounting unit, so the IT branch has no
+    /// organization above it.
+    /// </summary>
+    public static void Holding(JObject json)
+    {
+        json.Item("OrgUnits", Unit(1))["Type"] = "Holding";
+        json.Item("OrgUnits", Unit(4))["Type"] = "Organization";
     }
 
     public static OrganizationClientCache Cache(this ServiceProvider services) => services.GetRequiredService<OrganizationClientCache>();

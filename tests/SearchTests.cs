@@ -54,6 +54,17 @@ public class SearchTests : IDisposable
     }
 
     [Fact]
+    public async Task A_unit_with_no_organization_above_it_in_a_holding_is_indexed()
+    {
+        var path = Sample.Edited(Sample.Holding);
+        _services = Sample.Services(b => b.LoadFromFile(path).EnableSearchView());
+        await _services.Cache().Start();
+
+        Assert.Equal(Sample.Unit(3), (await _services.Cache().Current.OrgUnits.Search("разработки")).First().Id);
+        File.Delete(path);
+    }
+
+    [Fact]
     public async Task A_blank_term_finds_nothing()
     {
         var org = await Start(searchView: false);
@@ -85,5 +96,14 @@ public class SearchTests : IDisposable
         var found = await org.People.Search("Петров");
 
         Assert.Equal(Sample.Person(2), Assert.Single(found).Id);
+    }
+
+    [Fact]
+    public async Task Without_the_view_OrgGroups_Search_pages_by_skip_and_count()
+    {
+        var org = await Start(searchView: false);
+
+        Assert.Single(await org.OrgGroups.Search(new SearchOrgGroupsRequest { Term = "разраб", Count = 1 }));
+        Assert.Empty(await org.OrgGroups.Search(new SearchOrgGroupsRequest { Term = "разраб", Skip = 1, Count = 1 }));
     }
 }

@@ -24,11 +24,11 @@ public class StartTests
     [Fact]
     public async Task A_favourite_of_an_unknown_person_or_unit_is_skipped()
     {
-        var json = JObject.Parse(File.ReadAllText(Sample.Path));
-        ((JArray)json["Favorites"]).Add(JObject.FromObject(new { Id = Guid.NewGuid(), PersonId = Sample.Person(1), FavoritePersonId = Guid.NewGuid() }));
-        ((JArray)json["Favorites"]).Add(JObject.FromObject(new { Id = Guid.NewGuid(), PersonId = Sample.Person(1), FavoriteOrgUnitId = Guid.NewGuid() }));
-        var path = Path.GetTempFileName();
-        File.WriteAllText(path, json.ToString());
+        var path = Sample.Edited(json =>
+        {
+            ((JArray)json["Favorites"]).Add(JObject.FromObject(new { Id = Guid.NewGuid(), PersonId = Sample.Person(1), FavoritePersonId = Guid.NewGuid() }));
+            ((JArray)json["Favorites"]).Add(JObject.FromObject(new { Id = Guid.NewGuid(), PersonId = Sample.Person(1), FavoriteOrgUnitId = Guid.NewGuid() }));
+        });
         using var services = Sample.Services(b => b.LoadFromFile(path));
 
         await services.Cache().Start();

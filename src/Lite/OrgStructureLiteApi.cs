@@ -39,7 +39,7 @@ namespace OrgStructure.Lite
         {
             if (host == null)
             {
-                throw new ArgumentNullException("Не указан host web сервиса");
+                throw new ArgumentNullException(nameof(host), "Не указан host web сервиса");
             }
 
             // The entry assembly can be null, for example under some test hosts, in which case the
@@ -129,7 +129,7 @@ namespace OrgStructure.Lite
 
         /// <summary>
         /// The bundle holds only the part of the structure around this position; if the position
-        /// itself is not in it, FindStaffPosition's result is dereferenced directly.
+        /// itself is not in it, the result is empty.
         /// </summary>
         private async Task<IReadOnlyCollection<StaffPosition>> GetSubordinatesByStaffPositionId(Guid staffPositionId,
             SubordinationType subordinationType, bool directOnly)
@@ -137,6 +137,8 @@ namespace OrgStructure.Lite
             OrganizationDTO organizationBundle = await _organizationLiteClientService.LoadSubordinatesBundle(staffPositionId);
             IOrgStructure organization = Create(organizationBundle);
             StaffPosition staffPosition = organization.StaffPositions.FindStaffPosition(staffPositionId);
+            if (staffPosition == null)
+                return Array.Empty<StaffPosition>();
             // Vacant positions, those without an Appointment, are dropped here, despite what the
             // summaries above say.
             return new List<StaffPosition>(
@@ -172,8 +174,8 @@ namespace OrgStructure.Lite
         }
 
         /// <summary>
-        /// Mirrors the subordinate lookup: load a partial bundle, find the position, walk upwards,
-        /// and keep only positions with an appointment.
+        /// Mirrors the subordinate lookup: load a partial bundle, find the position (none: empty),
+        /// walk upwards, and keep only positions with an appointment.
         /// </summary>
         private async Task<IReadOnlyCollection<StaffPosition>> GetSupervisorsByStaffPositionId(Guid staffPositionId,
             SubordinationType subordinationType, bool directOnly)
@@ -181,6 +183,8 @@ namespace OrgStructure.Lite
             var organizationBundle = await _organizationLiteClientService.LoadSupervisorsBundle(staffPositionId);
             IOrgStructure organization = Create(organizationBundle);
             StaffPosition staffPosition = organization.StaffPositions.FindStaffPosition(staffPositionId);
+            if (staffPosition == null)
+                return Array.Empty<StaffPosition>();
             var items = new List<StaffPosition>(
                     (directOnly
                         ? staffPosition.GetDirectSupervisors(subordinationType)

@@ -9,10 +9,10 @@ namespace OrgStructure.Model
         public static string GetFullNameWithOrganization(this OrgUnit self)
         {
             // The organisation name is appended only if some direct child of the root is of the
-            // organisation type.
-            var haveOrganization = self.RootOrgUnit.ChildOrgUnits.Any(x => x.Type == OrgUnitType.Organization);
+            // organisation type and the unit has an organisation ancestor; a root has no root.
+            var haveOrganization = self.RootOrgUnit?.ChildOrgUnits.Any(x => x.Type == OrgUnitType.Organization);
 
-            if (self.Type != OrgUnitType.Organization && haveOrganization == true)
+            if (self.Type != OrgUnitType.Organization && haveOrganization == true && self.GetOrganizationOrgUnit() != null)
                 return self.GetFullName() + ", " + self.GetOrganizationOrgUnit().DisplayName;
             else
                 return self.GetFullName();
@@ -29,7 +29,7 @@ namespace OrgStructure.Model
         }
 
         public static string GetTypeDisplayString(this OrgUnit self)
-            => self.Organization.Config.DisplayStringByOrgUnitType.GetValueOrDefault(self.Type) ?? self.Type;
+            => self.OrgStructure.Config.DisplayStringByOrgUnitType.GetValueOrDefault(self.Type) ?? self.Type;
 
         public static bool IsMiddleOrBottom(this OrgUnit self)
             => self.Level == OrgUnitLevel.Middle || self.Level == OrgUnitLevel.Bottom;
@@ -165,11 +165,11 @@ namespace OrgStructure.Model
         public static IReadOnlyList<Person> GetPersons(this OrgUnit self,
             bool orderByFullName = true)
         {
-            // Here orderByFullName is not checked, and the result is always sorted by full name.
-            return new ReadOnlyCollection<Person>(new HashSet<Person>(self.StaffPositions
+            var persons = new HashSet<Person>(self.StaffPositions
                 .Where(x => x.Appointment != null)
-                .Select(x => x.Appointment.Person))
-                .OrderBy(x => x.GetFullName()).ToList());
+                .Select(x => x.Appointment.Person));
+
+            return new ReadOnlyCollection<Person>((orderByFullName ? persons.OrderBy(x => x.GetFullName()) : persons).ToList());
         }
 
         public static IReadOnlyList<StaffPosition> GetDepuityChiefs(this OrgUnit self)

@@ -29,10 +29,10 @@ public sealed partial class Person : IOrgItem, IHaveId
 	internal string? AvatarCropETag { get; set; }
 
 	/// <summary>
-	/// Matches a standalone "ф" not followed by "акс" or "он", so "факс" and "телефон" are left
-	/// untouched while the short form is expanded.
+	/// Matches a "ф" that starts a word and is not followed by "акс" or "он", so "факс", "телефон"
+	/// and letters inside other words are left untouched while the short form is expanded.
 	/// </summary>
-	private static readonly Regex _shortFaxRegex = new Regex("ф(?!(акс|он))", RegexOptions.Compiled);
+	private static readonly Regex _shortFaxRegex = new Regex(@"\bф(?!(акс|он))", RegexOptions.Compiled);
 
 	private readonly PersonDTO _record;
 

@@ -90,15 +90,14 @@ public sealed class StaffPosition : IOrgItem, IHaveId
     private OrgUnit FindOrgUnit() => OrgStructure.OrgUnits[_record.OrgUnitId];
 
     /// <summary>
-    /// Only the first appointment found is checked; if it is inactive, null is returned even when a
-    /// later one is active.
+    /// The first active appointment to this position, or null if it has none.
     /// </summary>
     private Appointment? FindAppointment()
     {
         Appointment? appointment = OrgStructure.Appointments
-            .FirstOrDefault(x => x.StaffPosition.Id == Id);
+            .FirstOrDefault(x => x.StaffPosition.Id == Id && x.IsActive());
 
-        if (appointment == null || !appointment.IsActive())
+        if (appointment == null)
         {
             return null;
         }

@@ -88,9 +88,10 @@ class SubordinationCache
         if (staffPosition.IsChief || !staffPosition.IsManager)
             return result;
 
-        // A non-chief manager's direct supervisor is the chief of the same unit, not the parent
-        // unit's managers.
-        result.Add(staffPosition.OrgUnit.Chief);
+        // A non-chief manager's direct supervisor is the chief of the same unit, if it has one, not
+        // the parent unit's managers.
+        if (staffPosition.OrgUnit.Chief != null)
+            result.Add(staffPosition.OrgUnit.Chief);
 
         if (!directOnly)
             staffPosition.OrgUnit.GetAllParentOrgUnits()

@@ -32,7 +32,7 @@ namespace OrgStructure.Search
                     x.Person.GetFullName(),
                     x.StaffPosition.PostName,
                     x.StaffPosition.OrgUnit.Name,
-                    x.StaffPosition.OrgUnit.GetOrganizationOrgUnit().Name,
+                    x.StaffPosition.OrgUnit.GetOrganizationOrgUnit()?.Name,
                     x.StaffPosition.OrgUnit.ShortName,
                     x.StaffPosition.OrgUnit.Number
                 })
@@ -69,7 +69,7 @@ namespace OrgStructure.Search
                 .Terms(x => new[]
                 {
                     x.Name,
-                    x.GetOrganizationOrgUnit().Name,
+                    x.GetOrganizationOrgUnit()?.Name,
                     x.ShortName,
                     x.Number,
                     x.DisplayName,
@@ -165,7 +165,7 @@ namespace OrgStructure.Search
                 .Terms(x => new[]
                 {
                     x.Name,
-                    x.GetOrganizationOrgUnit().Name,
+                    x.GetOrganizationOrgUnit()?.Name,
                     x.ShortName,
                     x.Number
                 })

@@ -85,7 +85,7 @@ namespace OrgStructure.Search
 
                 string[] lexemes = request.Term.ToLexems();
 
-                return self.Where(x => x.Name.ContainsAll(lexemes, StringComparison.OrdinalIgnoreCase)).OrderBy(x => x.Name).ToList();
+                return self.Where(x => x.Name.ContainsAll(lexemes, StringComparison.OrdinalIgnoreCase)).OrderBy(x => x.Name).Skip(request.Skip).Take(request.Count).ToList();
             }
             else
             {
@@ -98,8 +98,8 @@ namespace OrgStructure.Search
                     return new List<OrgStructure.Model.OrgGroups.OrgGroup>();
                 }
 
-                // Only this search pages through Skip and Count, and it drops ids that
-                // GetOrDefault cannot resolve instead of relying on the indexer.
+                // Only this search pages through Skip and Count, with or without the view, and it
+                // drops ids that GetOrDefault cannot resolve instead of relying on the indexer.
                 return (await searchOrgView.Index.GetSearchContext().RankedSearchDocuments(query: query, skip: request.Skip, take: request.Count))
                     .Select(x => self.GetOrDefault(x.DocumentId))
                     .Where(x => x is not null)

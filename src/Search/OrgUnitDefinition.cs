@@ -46,8 +46,7 @@ public class OrgUnitDefinition : DocumentDefinition<OrgUnit>
 			.DisplayName("Подразделение")
 			.SortByStringValue();
 
-		// Unlike the Name token, the organisation unit is dereferenced without a null check, so a
-		// unit with no organisation unit fails here.
+		// As in the Name token, a unit with no organisation unit gets no organisation term.
 		yield return builder
 			.Token(OrgStructureSearchTokens.OrgUnit.DisplayName)
 			.Value(x => x.IsDeleted ? null : x)
@@ -55,7 +54,7 @@ public class OrgUnitDefinition : DocumentDefinition<OrgUnit>
 			.Terms(x =>
 			[
 				x.Name,
-				x.GetOrganizationOrgUnit().Name,
+				x.GetOrganizationOrgUnit()?.Name,
 				x.ShortName,
 				x.Number,
 				x.DisplayName

@@ -22,9 +22,10 @@ public static class OrgUnitExtentions
         if (self.RootOrgUnit == null)
             return self.GetFullName();
 
-        // A unit of type Organization, or any unit whose root has no Organization children, gets
-        // no suffix; otherwise a matching ancestor must exist or the lookup below throws.
-        if (self.Type == OrgUnitType.Organization || !self.RootOrgUnit.ChildOrgUnits.Any(x => x.Type == OrgUnitType.Organization))
+        // A unit of type Organization, any unit whose root has no Organization children, and a unit
+        // with no Organization ancestor get no suffix.
+        if (self.Type == OrgUnitType.Organization || !self.RootOrgUnit.ChildOrgUnits.Any(x => x.Type == OrgUnitType.Organization)
+            || self.GetOrganizationOrgUnit() == null)
             return self.GetFullName();
 
         return self.GetFullName() + ", " + self.GetOrganizationOrgUnit()
@@ -96,16 +97,16 @@ public static class OrgUnitExtentions
     /// <summary>
     /// Returns an enterprise unit, wherein the unit is located
     /// </summary>
-    public static OrgUnit GetOrganizationOrgUnit(this OrgUnit self)
+    public static OrgUnit? GetOrganizationOrgUnit(this OrgUnit self)
     {
         if (self.Level == OrgUnitLevel.Root)
             return self;
 
         var result = new List<OrgUnit>();
         CollectParentOrgUnits(self, result, [OrgUnitLevel.Root, OrgUnitLevel.Top, OrgUnitLevel.Middle, OrgUnitLevel.Bottom]);
-        // The Root-level case is handled above; for any other unit, First throws if no ancestor
-        // has type Organization.
-        return result.First(x => x.Type == OrgUnitType.Organization);
+        // The Root-level case is handled above; for any other unit, null if no ancestor has type
+        // Organization.
+        return result.FirstOrDefault(x => x.Type == OrgUnitType.Organization);
     }
 
     /// <summary>
@@ -233,8 +234,7 @@ public static class OrgUnitExtentions
     /// </summary>
     public static IReadOnlyList<Person> GetPersons(this OrgUnit self, bool orderByFullName = true)
     {
-        // The orderByFullName flag is not consulted here; the result is always sorted by full
-        // name.
+        // A person holding several positions is listed once because of the set.
         HashSet<Person> known = [];
 
         var all = self.StaffPositions.Where(x => x.Appointment != null)
@@ -243,7 +243,7 @@ public static class OrgUnitExtentions
             known.Add(x);
 
         var result = new List<Person>();
-        result.AddRange(known.OrderBy(x => x.GetFullName()));
+        result.AddRange(orderByFullName ? known.OrderBy(x => x.GetFullName()) : known);
         return new ReadOnlyCollection<Person>(result);
     }
 
