@@ -12,8 +12,8 @@ namespace OrgStructure.Model
             // organisation type and the unit has an organisation ancestor; a root has no root.
             var haveOrganization = self.RootOrgUnit?.ChildOrgUnits.Any(x => x.Type == OrgUnitType.Organization);
 
-            if (self.Type != OrgUnitType.Organization && haveOrganization == true && self.GetOrganizationOrgUnit() != null)
-                return self.GetFullName() + ", " + self.GetOrganizationOrgUnit().DisplayName;
+            if (self.Type != OrgUnitType.Organization && haveOrganization == true && self.GetOrganizationOrgUnit() is { } organization)
+                return self.GetFullName() + ", " + organization.DisplayName;
             else
                 return self.GetFullName();
         }

@@ -94,14 +94,7 @@ public sealed class StaffPosition : IOrgItem, IHaveId
     /// </summary>
     private Appointment? FindAppointment()
     {
-        Appointment? appointment = OrgStructure.Appointments
+        return OrgStructure.Appointments
             .FirstOrDefault(x => x.StaffPosition.Id == Id && x.IsActive());
-
-        if (appointment == null)
-        {
-            return null;
-        }
-
-        return appointment;
     }
 }

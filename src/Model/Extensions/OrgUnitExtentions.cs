@@ -25,10 +25,10 @@ public static class OrgUnitExtentions
         // A unit of type Organization, any unit whose root has no Organization children, and a unit
         // with no Organization ancestor get no suffix.
         if (self.Type == OrgUnitType.Organization || !self.RootOrgUnit.ChildOrgUnits.Any(x => x.Type == OrgUnitType.Organization)
-            || self.GetOrganizationOrgUnit() == null)
+            || self.GetOrganizationOrgUnit() is not { } organization)
             return self.GetFullName();
 
-        return self.GetFullName() + ", " + self.GetOrganizationOrgUnit()
+        return self.GetFullName() + ", " + organization
             .DisplayName;
     }
 
