@@ -110,14 +110,14 @@ namespace OrgStructure
             var favorites = _organization.Favorites.ToList();
 
             // Removes only the first entry matching the same triple; no match is not an error.
-            var itemIoDelete = favorites.Where(x => x.PersonId == dto.PersonId)
+            var itemToDelete = favorites.Where(x => x.PersonId == dto.PersonId)
                                 .Where(x => x.FavoriteOrgUnitId == dto.FavoriteOrgUnitId)
                                 .Where(x => x.FavoritePersonId == dto.FavoritePersonId)
                                 .FirstOrDefault();
 
-            if (itemIoDelete != null)
+            if (itemToDelete != null)
             {
-                favorites.Remove(itemIoDelete);
+                favorites.Remove(itemToDelete);
                 _organization.Favorites = favorites.ToArray();
             }
 

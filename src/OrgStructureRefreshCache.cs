@@ -123,10 +123,10 @@ internal sealed class LocalOrganizationState
 
                     // Keeps _lastIssuedVersion at least as high as any stored version so later
                     // copies still sort after it.
-                    if (organization.VersionTime is { } characterVersion &&
-                        (_lastIssuedVersion is null || characterVersion > _lastIssuedVersion))
+                    if (organization.VersionTime is { } organizationVersion &&
+                        (_lastIssuedVersion is null || organizationVersion > _lastIssuedVersion))
                     {
-                        _lastIssuedVersion = characterVersion;
+                        _lastIssuedVersion = organizationVersion;
                     }
                 }
 
@@ -151,8 +151,8 @@ internal sealed class LocalOrganizationState
     private OrganizationDTO CopyWithNextVersion(OrganizationDTO organization)
     {
         var version = DateTime.Now;
-        if (organization.VersionTime is { } characterVersion && characterVersion > version)
-            version = characterVersion;
+        if (organization.VersionTime is { } organizationVersion && organizationVersion > version)
+            version = organizationVersion;
         if (_lastIssuedVersion is { } lastVersion && lastVersion >= version)
             version = lastVersion.AddTicks(1);
 

@@ -72,8 +72,8 @@ internal class AppointmentBuilder : IOrganizationBuilder
 		foreach (PersonDTO personDTO in bundle.Persons)
 		{
 			// People without kept appointments get an empty list, never null.
-			var projects = appointmentsByPersonIds.GetOrDefault(personDTO.Id, id => new List<Appointment>());
-			org.People[personDTO.Id].Appointments = new ReadOnlyCollection<Appointment>(projects);
+			var personAppointments = appointmentsByPersonIds.GetOrDefault(personDTO.Id, id => new List<Appointment>());
+			org.People[personDTO.Id].Appointments = new ReadOnlyCollection<Appointment>(personAppointments);
 		}
 
 		foreach (PersonDTO personDTO in bundle.Persons)

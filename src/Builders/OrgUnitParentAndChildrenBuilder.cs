@@ -16,9 +16,9 @@ internal class OrgUnitParentAndChildrenBuilder : IOrganizationBuilder
 
 		foreach (OrgUnitDTO orgUnitDto in bundle.OrgUnits)
 		{
-			OrgUnit parentOrgunit = org.OrgUnits[orgUnitDto.Id];
+			OrgUnit orgUnit = org.OrgUnits[orgUnitDto.Id];
 
-			if (parentOrgunit == null)
+			if (orgUnit == null)
 			{
 				continue;
 			}
@@ -31,11 +31,11 @@ internal class OrgUnitParentAndChildrenBuilder : IOrganizationBuilder
 			OrgUnit orgUnitParent = org.OrgUnits[orgUnitDto.ParentOrgUnitId.Value];
 			// An unknown parent id still overwrites ParentOrgUnit, setting it to whatever the
 			// lookup returns, but adds no child link.
-			parentOrgunit.ParentOrgUnit = orgUnitParent;
+			orgUnit.ParentOrgUnit = orgUnitParent;
 
 			if (orgUnitParent != null)
 			{
-				orgUnitByParentIdDic.GetOrAdd(orgUnitParent.Id, _ => new List<OrgUnit>()).Add(parentOrgunit);
+				orgUnitByParentIdDic.GetOrAdd(orgUnitParent.Id, _ => new List<OrgUnit>()).Add(orgUnit);
 			}
 		}
 
@@ -45,13 +45,13 @@ internal class OrgUnitParentAndChildrenBuilder : IOrganizationBuilder
 		}
 
 		// Every childless unit shares this one empty read-only collection.
-		var emptyParam = new ReadOnlyCollection<OrgUnit>(new List<OrgUnit>());
+		var emptyChildOrgUnits = new ReadOnlyCollection<OrgUnit>(new List<OrgUnit>());
 
 		foreach (OrgUnit orgUnit in org.OrgUnits)
 		{
 			if (orgUnit.ChildOrgUnits == null)
 			{
-				orgUnit.ChildOrgUnits = emptyParam;
+				orgUnit.ChildOrgUnits = emptyChildOrgUnits;
 			}
 		}
 	}

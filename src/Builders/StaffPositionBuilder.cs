@@ -60,10 +60,10 @@ internal class StaffPositionBuilder : IOrganizationBuilder
         }
 
         // Units without positions get empty collections, so readers never see null.
-        foreach (OrgUnit position in org.OrgUnits)
+        foreach (OrgUnit orgUnit in org.OrgUnits)
         {
-            position.StaffPositions ??= [];
-            position.Managers ??= [];
+            orgUnit.StaffPositions ??= [];
+            orgUnit.Managers ??= [];
         }
     }
 }

@@ -9,7 +9,7 @@ static class DictionaryExtensionMethods
     /// Not thread-safe: two callers missing the same key both run the factory, and the second Add
     /// throws.
     /// </summary>
-    public static TValue GetOrAdd<TTKey, TValue>(this IDictionary<TTKey, TValue> dictionary, TTKey key, Func<TTKey, TValue> factory)
+    public static TValue GetOrAdd<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, Func<TKey, TValue> factory)
     {
         if (!dictionary.TryGetValue(key, out var val))
         {

@@ -32,14 +32,14 @@ namespace OrgStructure.Model
 
         public TModel Get(Guid id)
         {
-            var organization = GetOrDefault(id);
+            var model = GetOrDefault(id);
 
-            if (organization == null)
+            if (model == null)
             {
                 throw new KeyNotFoundException();
             }
 
-            return organization;
+            return model;
         }
 
         public bool Contains(Guid? id)

@@ -262,8 +262,8 @@ namespace OrgStructure.Model
                     allManagers.Add(item);
             }
 
-            foreach (var managers in allManagers)
-                supervisors.Add(managers);
+            foreach (var manager in allManagers)
+                supervisors.Add(manager);
         }
 
         private static HashSet<StaffPosition> GetSupervisorsFromRelations(this OrgUnit self)

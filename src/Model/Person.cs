@@ -42,7 +42,7 @@ public sealed partial class Person : IOrgItem, IHaveId
 
 	private readonly Lazy<IReadOnlyList<Appointment>> _appointments;
 
-	private readonly Lazy<Appointment?> _maiAppointment;
+	private readonly Lazy<Appointment?> _mainAppointment;
 
 	private readonly Lazy<IReadOnlyCollection<Procuration>> _granterProcurations;
 
@@ -50,13 +50,13 @@ public sealed partial class Person : IOrgItem, IHaveId
 
 	private readonly Lazy<IReadOnlyCollection<Person>> _favoritePeople;
 
-	private readonly Lazy<IReadOnlyCollection<OrgUnit>> _favoritOrgUnits;
+	private readonly Lazy<IReadOnlyCollection<OrgUnit>> _favoriteOrgUnits;
 
 	private readonly Lazy<IReadOnlyCollection<Vacation>> _vacations;
 
 	private readonly Lazy<IReadOnlyCollection<Certificate>> _certificates;
 
-	private readonly Lazy<IReadOnlyCollection<EmployeeContract>> _employees;
+	private readonly Lazy<IReadOnlyCollection<EmployeeContract>> _employeeContracts;
 
 	private readonly Lazy<IReadOnlyCollection<DigitalSignature>> _digitalSignatures;
 
@@ -109,7 +109,7 @@ public sealed partial class Person : IOrgItem, IHaveId
 
 	public IReadOnlyList<Appointment> Appointments => _appointments.Value;
 
-	public Appointment? MainAppointment => _maiAppointment.Value;
+	public Appointment? MainAppointment => _mainAppointment.Value;
 
 	public IReadOnlyCollection<Procuration> GranterProcurations => _granterProcurations.Value;
 
@@ -117,13 +117,13 @@ public sealed partial class Person : IOrgItem, IHaveId
 
 	public IReadOnlyCollection<Person> FavoritePeople => _favoritePeople.Value;
 
-	public IReadOnlyCollection<OrgUnit> FavoriteOrgUnits => _favoritOrgUnits.Value;
+	public IReadOnlyCollection<OrgUnit> FavoriteOrgUnits => _favoriteOrgUnits.Value;
 
 	public IReadOnlyCollection<Vacation> Vacations => _vacations.Value;
 
 	public IReadOnlyCollection<Certificate> Certificates => _certificates.Value;
 
-	public IReadOnlyCollection<EmployeeContract> EmployeeContracts => _employees.Value;
+	public IReadOnlyCollection<EmployeeContract> EmployeeContracts => _employeeContracts.Value;
 
 	public IReadOnlyCollection<DigitalSignature> DigitalSignatures => _digitalSignatures.Value;
 
@@ -172,14 +172,14 @@ public sealed partial class Person : IOrgItem, IHaveId
 		_phones = new Lazy<IReadOnlyList<string>>(CollectPhones);
 		_locations = new Lazy<IReadOnlyList<string>>(CollectLocations);
 		_appointments = new Lazy<IReadOnlyList<Appointment>>(CollectAppointments);
-		_maiAppointment = new Lazy<Appointment?>(FindMainAppointment);
+		_mainAppointment = new Lazy<Appointment?>(FindMainAppointment);
 		_granterProcurations = new Lazy<IReadOnlyCollection<Procuration>>(CollectGranterProcurations);
 		_proxyProcurations = new Lazy<IReadOnlyCollection<Procuration>>(CollectProxyProcurations);
 		_favoritePeople = new Lazy<IReadOnlyCollection<Person>>(CollectFavoritePeople);
-		_favoritOrgUnits = new Lazy<IReadOnlyCollection<OrgUnit>>(CollectFavoriteOrgUnits);
+		_favoriteOrgUnits = new Lazy<IReadOnlyCollection<OrgUnit>>(CollectFavoriteOrgUnits);
 		_vacations = new Lazy<IReadOnlyCollection<Vacation>>(CollectVacations);
 		_certificates = new Lazy<IReadOnlyCollection<Certificate>>(CollectCertificates);
-		_employees = new Lazy<IReadOnlyCollection<EmployeeContract>>(CollectEmployeeContracts);
+		_employeeContracts = new Lazy<IReadOnlyCollection<EmployeeContract>>(CollectEmployeeContracts);
 		_digitalSignatures = new Lazy<IReadOnlyCollection<DigitalSignature>>(CollectDigitalSignatures);
 		_facsimiles = new Lazy<IReadOnlyCollection<Facsimile>>(CollectFacsimile);
 		_properties = new Lazy<PersonPropertiesCollection>(CollectProperties);

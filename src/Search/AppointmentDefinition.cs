@@ -93,7 +93,7 @@ namespace OrgStructure.Search
             // An organisation unit at level None is mapped to null, so such appointments carry no
             // organisation value and cannot be matched or sorted by organisation.
             yield return builder.Token(OrgStructureSearchTokens.Appointment.OrganizationName)
-                .Value(x => x.StaffPosition.OrgUnit.GetOrganizationOrgUnit() is { Level: not OrgUnitLevel.None } organizationL ? organizationL : null)
+                .Value(x => x.StaffPosition.OrgUnit.GetOrganizationOrgUnit() is { Level: not OrgUnitLevel.None } organization ? organization : null)
                 .String(x => x.Name)
                 .Terms(x => (Term)x.Name)
                 .SortByStringValue()

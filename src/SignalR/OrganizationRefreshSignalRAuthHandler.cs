@@ -13,12 +13,12 @@ namespace OrgStructure.SignalR
             // Without a token source the request goes out unchanged.
             if (options.AuthorizationTokenSource != null)
             {
-                string text = await options.AuthorizationTokenSource();
+                string authToken = await options.AuthorizationTokenSource();
 
                 // Any existing Cookie header is removed first so the request carries only this one
                 // session cookie, never a second copy next to an earlier value.
                 request.Headers.Remove("Cookie");
-                request.Headers.Add("Cookie", "solo_authToken=" + text);
+                request.Headers.Add("Cookie", "solo_authToken=" + authToken);
             }
 
             return await base.SendAsync(request, cancellationToken);

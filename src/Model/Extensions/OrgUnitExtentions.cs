@@ -219,9 +219,9 @@ public static class OrgUnitExtentions
             CollectionsMarshal.SetCount(result, count);
             var span = CollectionsMarshal.AsSpan(result);
             var index = 0;
-            foreach (var known1 in known)
+            foreach (var person in known)
             {
-                span[index] = known1;
+                span[index] = person;
                 index++;
             }
 

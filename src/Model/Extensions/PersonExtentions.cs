@@ -102,10 +102,10 @@ public static class PersonExtentions
     /// </summary>
     public static IReadOnlyList<OrgUnit> GetSupervizedOrgUnits(this Person self)
     {
-	    var cache = self.GetOperationOrgUnits();
+	    var orgUnits = self.GetOperationOrgUnits();
 	    var supervized = new List<OrgUnit>();
 	    // Only units where this same person holds the appointed chief position count.
-	    supervized.AddRange(cache.Where(x => x.Chief?.Appointment != null && x.Chief.Appointment.Person == self));
+	    supervized.AddRange(orgUnits.Where(x => x.Chief?.Appointment != null && x.Chief.Appointment.Person == self));
 	    return new ReadOnlyCollection<OrgUnit>(supervized);
     }
 
