@@ -49,12 +49,12 @@ namespace OrgStructure
         }
 
         /// <summary>
-        /// The command is cast to CommandApiDto and its result to OrganizationDTO, so commands of
-        /// any other type throw InvalidCastException here. Commands run one at a time.
+        /// The result is cast to OrganizationDTO, so a handler that returns anything else throws
+        /// InvalidCastException here. Commands run one at a time.
         /// </summary>
         public override async Task ExecuteCommand<TCommand>(TCommand command, CancellationToken ct)
         {
-            var result = await _state.Update(async () => (OrganizationDTO)await _apiRequestExecutor.ExecuteCommand((CommandApiDto)command, ct), ct);
+            var result = await _state.Update(async () => (OrganizationDTO)await _apiRequestExecutor.ExecuteCommand(command, ct), ct);
 
             // A non-null result becomes the state's current organization, which the next
             // LoadOrganization returns instead of rereading the file, and is published.

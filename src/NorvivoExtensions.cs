@@ -35,15 +35,11 @@ namespace OrgStructure
                 return false;
             }
 
-            bool value;
-            object staffEdmAsObj = self["StaffEDM"];
             // Only a boxed bool is accepted; a string such as "true" returns false.
-            if (staffEdmAsObj is bool staffEdmAsBool)
-                value = staffEdmAsBool;
-            else
-                return false;
+            if (self["StaffEDM"] is bool staffEdmAsBool)
+                return staffEdmAsBool;
 
-            return value;
+            return false;
         }
     }
 }

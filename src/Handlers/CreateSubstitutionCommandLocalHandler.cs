@@ -34,11 +34,9 @@ namespace OrgStructure.Handlers
                     })
                 .ToList();
 
-            var orgSubstitutions = org.Substitutions;
-
             // Builds a new collection from the loaded snapshot plus the new items; the loaded
             // organisation is left as it was.
-            return org with { Substitutions = [..orgSubstitutions, ..newSubstitutions] };
+            return org with { Substitutions = [..org.Substitutions, ..newSubstitutions] };
         }
     }
 }

@@ -185,14 +185,12 @@ namespace OrgStructure.Lite
             StaffPosition staffPosition = organization.StaffPositions.FindStaffPosition(staffPositionId);
             if (staffPosition == null)
                 return Array.Empty<StaffPosition>();
-            var items = new List<StaffPosition>(
+            return new List<StaffPosition>(
                     (directOnly
                         ? staffPosition.GetDirectSupervisors(subordinationType)
                         : staffPosition.GetSupervisors(subordinationType))
                     .Where(x => x.Appointment != null))
                 .AsReadOnly();
-
-            return items;
         }
 
         /// <summary>

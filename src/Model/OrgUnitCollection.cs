@@ -32,7 +32,7 @@ public sealed class OrgUnitCollection : BaseCollection<OrgUnit, OrgUnitDTO>
 
 		List<OrgUnit> ordered = new List<OrgUnit>();
 		// Result is sorted by Name regardless of the order of levels passed.
-		ordered.AddRange(list.OrderBy((OrgUnit x) => x.Name));
+		ordered.AddRange(list.OrderBy(x => x.Name));
 		return new ReadonlyListDecorator<OrgUnit>(ordered);
 	}
 }

@@ -306,8 +306,7 @@ public sealed partial class Person : IOrgItem, IHaveId
 	{
 		// Returns null if the main appointment id is unknown or that appointment is no longer
 		// active.
-		Appointment candidate = OrgStructure.Appointments.GetOrDefault(_record.MainAppointmentId);
-		if (candidate is { } appointment && appointment.IsActive())
+		if (OrgStructure.Appointments.GetOrDefault(_record.MainAppointmentId) is { } appointment && appointment.IsActive())
 		{
 			return appointment;
 		}

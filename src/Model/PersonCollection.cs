@@ -29,7 +29,7 @@ public sealed class PersonCollection : BaseCollection<Person, PersonDTO>
 		get
 		{
 			List<Person> list = new List<Person>();
-			list.AddRange(this.OrderBy((Person x) => x.GetFullName()));
+			list.AddRange(this.OrderBy(x => x.GetFullName()));
 			return new ReadonlyListDecorator<Person>(list);
 		}
 	}

@@ -81,13 +81,13 @@ namespace OrgStructure.Search
             yield return builder.Token(OrgStructureSearchTokens.Appointment.OrgUnitShortName)
                 .Value(x => x.StaffPosition.OrgUnit)
                 .String(x => x.ShortName)
-                .Terms(x => (Term)(x.ShortName ?? String.Empty))
+                .Terms(x => x.ShortName ?? String.Empty)
                 .SortByStringValue()
                 .DisplayName(@"Краткое имя");
             yield return builder.Token(OrgStructureSearchTokens.Appointment.OrgUnitNumber)
                 .Value(x => x.StaffPosition.OrgUnit)
                 .String(x => x.Number)
-                .Terms(x => (Term)(x.Number ?? string.Empty))
+                .Terms(x => x.Number ?? string.Empty)
                 .SortByStringValue()
                 .DisplayName(@"Номер подразделения");
             // An organisation unit at level None is mapped to null, so such appointments carry no
@@ -95,7 +95,7 @@ namespace OrgStructure.Search
             yield return builder.Token(OrgStructureSearchTokens.Appointment.OrganizationName)
                 .Value(x => x.StaffPosition.OrgUnit.GetOrganizationOrgUnit() is { Level: not OrgUnitLevel.None } organization ? organization : null)
                 .String(x => x.Name)
-                .Terms(x => (Term)x.Name)
+                .Terms(x => x.Name)
                 .SortByStringValue()
                 .DisplayName(@"Организация");
             // Inactive appointments get a null staff position here, which drops their post from
@@ -103,7 +103,7 @@ namespace OrgStructure.Search
             yield return builder.Token(OrgStructureSearchTokens.Appointment.PostName)
                 .Value(x => x.IsActive() ? x.StaffPosition : null)
                 .String(x => x.PostName)
-                .Terms(x => (Term)x.PostName)
+                .Terms(x => x.PostName)
                 .SortByStringValue()
                 .DisplayName(@"Должность");
             // Non-managers get a null string, so only the manager case has a readable label; the

@@ -66,7 +66,7 @@ public sealed class SearchIndex : ISearchIndex, ISearchContext
             .ThenBy(x => x.Document.SortKey)
             .Skip(skip)
             .Take(take)
-            .Select(x => (IDocumentEntry)x.Document)
+            .Select(x => x.Document)
             .ToList());
     }
 }

@@ -60,15 +60,13 @@ namespace OrgStructure.Contracts.DTO
             // Each Set flag decides whether its value is taken, so a null From or To with the flag
             // set clears that bound, while an unset flag keeps the old value. Dates lose their
             // time part: 2024-03-05 17:30 becomes 2024-03-05 00:00 with the same Kind.
-            var result = relation with
+            // The input relation is left unchanged; callers must use the returned copy.
+            return relation with
             {
                 From = SetFrom ? From?.Date : relation.From,
                 To = SetTo ? To?.Date : relation.To,
                 Properties = SetProperties ? Properties : relation.Properties,
             };
-
-            // The input relation is left unchanged; callers must use the returned copy.
-            return result;
         }
     }
 }
