@@ -1,4 +1,5 @@
 using System.Net.Http.Headers;
+using System.Net.Mime;
 using System.Text;
  
 using Newtonsoft.Json;
@@ -78,7 +79,7 @@ internal static class HttpExtensions
 internal sealed class JsonContent : StringContent
 {
     internal JsonContent(object content)
-        : base(JsonConvert.SerializeObject(content), Encoding.UTF8, "application/json")
+        : base(JsonConvert.SerializeObject(content), Encoding.UTF8, MediaTypeNames.Application.Json)
     {
     }
 }

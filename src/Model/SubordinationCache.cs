@@ -60,7 +60,6 @@ class SubordinationCache
     //  Для руководителя
     //      Прямое      - Руководители родительского подразделения
     //      Непрямое    - Руководители всех родительских подразделений до корня
-    // Implemented
     static HashSet<StaffPosition> GetChiefStructuralSupervisors(StaffPosition staffPosition, bool directOnly = false)
     {
         HashSet<StaffPosition> result = [];
@@ -80,7 +79,6 @@ class SubordinationCache
         return result;
     }
 
-    // Implemented
     static HashSet<StaffPosition> GetManagerStructuralSupervisors(StaffPosition staffPosition, bool directOnly = false)
     {
         HashSet<StaffPosition> result = [];
@@ -122,7 +120,6 @@ class SubordinationCache
     //  Для руководителя:
     //      Прямое      - Средние руководители родительских подразделений + Руководители текущего подразделения
     //      Непрямое    - Все
-    // Implemented
     static HashSet<StaffPosition> GetSupervisorsFromRelations(StaffPosition staffPosition, bool directOnly = false)
     {
         HashSet<StaffPosition> result = [];
@@ -186,7 +183,6 @@ class SubordinationCache
     //      Для руководителя
     //          Прямое      -- Основные должности подразделения + считаем дополнительными доп. должности
     //          Непрямое    -- Все должности дочерних подразделений до нижнего уровня
-    // Implemented
     static HashSet<StaffPosition> GetChiefStructuralSubordinates(StaffPosition self, bool directOnly = false)
     {
         HashSet<StaffPosition> result = [];
@@ -203,7 +199,6 @@ class SubordinationCache
     }
 
     // Сотрудники структурного подразделения
-    // Implemented
     static HashSet<StaffPosition> GetManagerStructuralSubordinates(StaffPosition self, bool directOnly = false)
     {
         HashSet<StaffPosition> result = [];
@@ -271,7 +266,6 @@ class SubordinationCache
         return subordinates;
     }
 
-    // Implemented
     static HashSet<StaffPosition> GetSubordinatesFromRelationsRecursively(StaffPosition staffPosition,
         HashSet<StaffPosition> subordinates, HashSet<Guid> visited, bool directOnly = false)
     {
@@ -333,7 +327,6 @@ class SubordinationCache
         return subordinates;
     }
 
-    // Implemented
     /// <summary>
     /// Возвращает только те подразделения, к которым присоединёно СП, не включая дочерние подразделения
     /// </summary>

@@ -139,7 +139,7 @@ internal sealed class SignalROrganizationRefreshSignalSubscriber : IOrganization
     private HubConnection CreateConnection()
     {
         // TrimStart keeps the path relative so it is appended to the host's base path.
-        var hubUrl = new Uri(_config.Host!, "/signalr/org-structure-refresh".TrimStart('/'));
+        var hubUrl = new Uri(_config.Host!, OrganizationRefreshSignalR.HubPath.TrimStart('/'));
         var connection = new HubConnectionBuilder()
             .WithUrl(hubUrl, options =>
             {
@@ -150,7 +150,7 @@ internal sealed class SignalROrganizationRefreshSignalSubscriber : IOrganization
             .Build();
 
         connection.On<OrganizationRefreshNotification>(
-            "OrganizationChanged",
+            OrganizationRefreshSignalR.OrganizationChangedMethod,
             notification => RefreshOrganization(notification, _stopCts.Token));
         connection.Reconnecting += error =>
         {
